@@ -350,7 +350,7 @@ public class GamePlay : MonoBehaviour {
 			updateStatus ();
 			tempObj = new int[]{ 5,9 };
 			SetActiveItem (tempObj);
-			lastUi = 5;
+			lastUi = 9;
 		}else{
 			levelFailed ();
 		}
@@ -384,7 +384,7 @@ public class GamePlay : MonoBehaviour {
 			updateStatus ();
 			tempObj = new int[]{ 5,9 };
 			SetActiveItem (tempObj);
-			lastUi = 5;
+			lastUi = 9;
 		}else{
 			Timeup ();
 		}
