@@ -47,9 +47,11 @@ public static class Example {
 		int frames = 1;
 		switch (words.FirstOrDefault ()) {
 		case "wait": frames = (int)Math.Round (float.Parse (words[1]) / Engine.FrameTime); break;
-		case "park" when area:
-			car.transform.position = area.transform.position;
-			area.SendMessage ("OnTriggerEnter", car.GetComponent<Collider> ());
+		case "park":
+			if (area) {
+				car.transform.position = area.transform.position;
+				area.SendMessage ("OnTriggerEnter", car.GetComponent<Collider> ());
+			}
 			break;
 		case "crash":
 			var contact = new ContactPoint { point = car.transform.position };
@@ -130,6 +132,7 @@ public static class Example {
 		obstacle = new GameObject ("obstacle") { tag = "collision" };
 		water = new GameObject ("water") { tag = "water" };
 		water.AddComponent<Collider> ();
+		Engine.Frame ();
 	}
 
 	static GameObject Car (GameObject prefabs, string name, GameObject explosion) {

@@ -60,7 +60,7 @@ namespace UnityEngine {
 		}
 
 		public GameObject gameObject => this;
-		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public T AddComponent<T> () where T : Component, new() {
 			var c = new T { gameObject = this, name = name };
@@ -146,15 +146,8 @@ namespace UnityEngine {
 		public static void Frame () {
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			foreach (var m in Scripts ()) {
-				if (!m.destroyed && m.enabled && m.gameObject.activeInHierarchy) {
-					if (!m.started) {
-						m.started = true;
-						m.Call ("Start");
-					}
-					m.Call ("Update");
-				}
-			}
+			foreach (var m in Scripts ()) Run (m, null);
+			foreach (var m in Scripts ()) Run (m, "Update");
 			foreach (var m in Scripts ()) m.Tick ();
 			Input.key = KeyCode.None;
 			if (levelToLoad != null) {
@@ -163,6 +156,16 @@ namespace UnityEngine {
 				levelToLoad = null;
 				Console.WriteLine ("scene loaded: " + Application.loadedLevelName);
 			}
+		}
+
+		// Start once before the first Update, for enabled scripts on active objects; all Starts come first.
+		static void Run (MonoBehaviour m, string message) {
+			if (m.destroyed || !m.enabled || !m.gameObject.activeInHierarchy) return;
+			if (!m.started) {
+				m.started = true;
+				m.Call ("Start");
+			}
+			if (message != null) m.Call (message);
 		}
 
 		static List<MonoBehaviour> Scripts () => GameObject.all.SelectMany (g => g.components).OfType<MonoBehaviour> ().ToList ();
@@ -213,7 +216,6 @@ namespace UnityEngine {
 		public Vector3 (float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 operator + (Vector3 a, Vector3 b) => new Vector3 (a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
-		public override string ToString () => $"({x}, {y}, {z})";
 	}
 
 	// A rotation held as its Euler angles in degrees.
@@ -274,7 +276,6 @@ namespace UnityEngine {
 		static Dictionary<string, object> prefs = new Dictionary<string, object> ();
 		public static int GetInt (string key) => prefs.TryGetValue (key, out var v) && v is int i ? i : 0;
 		public static float GetFloat (string key) => prefs.TryGetValue (key, out var v) && v is float f ? f : 0;
-		public static string GetString (string key) => prefs.TryGetValue (key, out var v) && v is string s ? s : "";
 		public static void SetInt (string key, int value) => prefs[key] = value;
 		public static void SetFloat (string key, float value) => prefs[key] = value;
 		public static void SetString (string key, string value) => prefs[key] = value;
