@@ -96,7 +96,9 @@ public class JobTests {
 	[Fact]
 	public void CountdownEndsInMoreTimeOrTimeUp () {
 		Example.Start ("Coin=500", "UIcheck=9");
-		Assert.Contains ("Time : 79", Play ("wait 4"));
+		Play ("wait 2");
+		Assert.Equal (80, timer.timeLeft);
+		Assert.Contains ("Time : 79", Play ("wait 2"));
 		Assert.StartsWith ("[12 more time]", Play ("wait 80"));
 		Assert.StartsWith ("[5 HUD, 9 driving controls] Life : 3 | P : 1 | LEVEL : 1 | 400 | Time : 19", Play ("click getMoreTime"));
 		Assert.StartsWith ("[12 more time]", Play ("wait 20"));
