@@ -42,12 +42,12 @@ public static class Example {
 	public static bool Run (string line) {
 		var words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
 		var car = game.PlayerVehicle;
-		var areas = game.EnemyContainer.transform;
-		var area = Enumerable.Range (0, areas.childCount).Select (i => areas.GetChild (i).gameObject).FirstOrDefault (g => g.activeSelf);
 		int frames = 1;
 		switch (words.FirstOrDefault ()) {
 		case "wait": frames = (int)Math.Round (float.Parse (words[1]) / Engine.FrameTime); break;
 		case "park":
+			var areas = game.EnemyContainer.transform;
+			var area = Enumerable.Range (0, areas.childCount).Select (i => areas.GetChild (i).gameObject).FirstOrDefault (g => g.activeSelf);
 			if (area) {
 				car.transform.position = area.transform.position;
 				area.SendMessage ("OnTriggerEnter", car.GetComponent<Collider> ());
