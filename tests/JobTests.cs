@@ -55,11 +55,11 @@ public class JobTests {
 		Example.Start ("car=1", "CurrentLevel=3", "Car1Level=2");
 		Assert.StartsWith ("[5 HUD, 9 driving controls] Life : 3 | P : 1 | LEVEL : 3 | 100 |", Play ("wait 4", "park"));
 		Assert.True (Example.game.EnemyContainer.transform.GetChild (1).gameObject.activeSelf);
-		Assert.Contains ("[0 level complete] Life : 3 | P : 0 | LEVEL : 3 | 300 | Time : 154 | Score : 5040 |", Play ("park"));
+		Assert.Contains ("[0 level complete] Life : 3 | P : 0 | LEVEL : 3 | 200 | Time : 154 | Score : 5040 |", Play ("park"));
 		Assert.Equal (3, PlayerPrefs.GetInt ("Car1Level"));
 		Assert.Contains ("| Time : 154 |", Play ("wait 2"));
 		Assert.Contains ("| Score : 5040 |", Play ("wait 2"));
-		Assert.Contains ("P : 1 | LEVEL : 4 | 400 |", Play ("click Next", "wait 4", "park"));
+		Assert.Contains ("P : 1 | LEVEL : 4 | 300 |", Play ("click Next", "wait 4", "park"));
 	}
 
 	[Fact]
@@ -82,6 +82,7 @@ public class JobTests {
 		Assert.False (GameObject.Find ("explosion_asteroid(Clone)"));
 		Assert.StartsWith ("[5 HUD, 9 driving controls] Life : 2", Example.Status ());
 		Assert.StartsWith (atNoLife, Play ("crash", "crash", "wait 2"));
+		Assert.False (GameObject.Find ("explosion_asteroid(Clone)"));
 	}
 
 	[Theory]

@@ -54,8 +54,7 @@ public class CarGameplay : MonoBehaviour {
 			foreach(ContactPoint contact in collision.contacts) { 
 				if(!ispartical)
 				{  
-					Instantiate(partical_prefab,contact.point, Quaternion.identity);	
-					particalobject = GameObject.Find("explosion_asteroid(Clone)");
+					particalobject = Instantiate(partical_prefab,contact.point, Quaternion.identity) as GameObject;
 					
 					killSelf(2f);
 					ispartical = true;
@@ -80,9 +79,9 @@ public class CarGameplay : MonoBehaviour {
 	}
 
 	public IEnumerator killNow(float timeKill){
-	
+		GameObject explosion = particalobject;
 		yield return new WaitForSeconds (timeKill);
-		Destroy (particalobject);
+		Destroy (explosion);
 		yield return new WaitForSeconds(0.5f);
 
 	}

@@ -186,7 +186,7 @@ public class GamePlay : MonoBehaviour {
 
 	public void coinCollect(){
 		totalCoin+=100;
-		PlayerPrefs.SetInt ("Coin",PlayerPrefs.GetInt ("Coin")+totalCoin);
+		PlayerPrefs.SetInt ("Coin",PlayerPrefs.GetInt ("Coin")+100);
 		Debug.Log (totalCoin);
 		updateStatus ();
 	}

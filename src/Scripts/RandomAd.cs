@@ -8,11 +8,10 @@ public class RandomAd : MonoBehaviour {
 	public Sprite[] AdSprite;
 
 	void OnEnable () {
-		if (AdLoaded) {
-			return;
+		if (!AdLoaded) {
+			AdNumber = Random.Range (0, AdSprite.Length);
+			AdLoaded = true;
 		}
-		AdNumber = Random.Range (0, AdSprite.Length);
 		GetComponent<Image> ().sprite = AdSprite [AdNumber];
-		AdLoaded = true;
 	}
 }
