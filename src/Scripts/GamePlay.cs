@@ -55,7 +55,7 @@ public class GamePlay : MonoBehaviour {
 		Time.timeScale = 1;
 		sceneLoaded = false;
 		levelDone = 0;
-		StartCoroutine (Initializ ());
+		StartCoroutine (Initialize ());
 	
 		Screen.sleepTimeout = -1;
 
@@ -63,7 +63,7 @@ public class GamePlay : MonoBehaviour {
 		soundhandler.sound_ ();
 	}
 
-	IEnumerator Initializ(){
+	IEnumerator Initialize(){
 		trollyData = GetComponent<TrollyManagement> ();
 		loadCar ();
 		loadGameAssets();
@@ -74,14 +74,14 @@ public class GamePlay : MonoBehaviour {
 
 		yield return new WaitForSeconds (.1f);
 		Ad.RequestInterstitial();
-		var carControll = PlayerVehicle.GetComponent("CarController") as MonoBehaviour;
+		var carController = PlayerVehicle.GetComponent("CarController") as MonoBehaviour;
 
-		var player_controller = PlayerVehicle.GetComponent("CarAudio") as MonoBehaviour;
-		var player_controller1 = PlayerVehicle.GetComponent("CarUserControl") as MonoBehaviour;
+		var carAudio = PlayerVehicle.GetComponent("CarAudio") as MonoBehaviour;
+		var carUserControl = PlayerVehicle.GetComponent("CarUserControl") as MonoBehaviour;
 
-		carControll.enabled = true;
-		player_controller.enabled = true;
-		player_controller1.enabled = true;
+		carController.enabled = true;
+		carAudio.enabled = true;
+		carUserControl.enabled = true;
 
 		transform.GetComponent<AudioSource> ().volume = PlayerPrefs.GetFloat("VolumeLevel");	
 		transform.GetComponent<AudioSource> ().enabled = true;
