@@ -57,7 +57,7 @@ public class GamePlay : MonoBehaviour {
 		levelDone = 0;
 		StartCoroutine (Initialize ());
 	
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		soundhandler = transform.GetComponent<soundControll> ();
 		soundhandler.sound_ ();
@@ -155,7 +155,7 @@ public class GamePlay : MonoBehaviour {
 	}
 
 	public void updateStatus(){
-		Coin_txt.text = PlayerPrefs.GetInt ("Coin") + string.Empty;
+		Coin_txt.text = PlayerPrefs.GetInt ("Coin") + "";
 		PText.text = "Life : " + life;
 		parking_txt.text = "P : " + ParkingAreaLeft;
 		Distance_Text.text = "LEVEL : " + currentlevel;
@@ -266,8 +266,7 @@ public class GamePlay : MonoBehaviour {
 
 	public void loadGameAssets(){
 		timer.currentLevel = currentlevel;
-		float time = levelTimer[CarNumber-1,currentlevel-1]+extraTime[CarNumber-1,currentlevel-1]+10;
-		timer.timeLeft = (int)time;
+		timer.timeLeft = levelTimer[CarNumber-1,currentlevel-1]+extraTime[CarNumber-1,currentlevel-1]+10;
 		CollisionSprite = GameObject.Find ("CollisionSprite").GetComponent<Image> ();
 		CollisionSprite.enabled = false;
 		life  = 3;
@@ -485,7 +484,7 @@ public class GamePlay : MonoBehaviour {
 			SetActiveItem (tempObj);
 			lastUi = 2;
 		} else {
-			tempObj = new int[1];
+			tempObj = new int[]{ 0 };
 			SetActiveItem (tempObj);
 			lastUi = 0;
 		}
