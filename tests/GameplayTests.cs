@@ -7,11 +7,11 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// One test a job of the gameplay scene, run from the example's scene and commands.
-public class JobTests {
+// Tests of the gameplay scene, run from the example's scene and commands.
+public class GameplayTests {
 	readonly StringWriter output = new StringWriter ();
 
-	public JobTests () => Console.SetOut (output);
+	public GameplayTests () => Console.SetOut (output);
 
 	static string Play (params string[] commands) {
 		foreach (var command in commands) Example.Run (command);
